@@ -5,6 +5,7 @@ namespace LMServiceBlog
         private System.ComponentModel.IContainer components;
 
         internal System.Windows.Forms.Panel PanelName;
+        internal LMWebCreatorKernelRes11.UCManageNameAndAlt UcManageNameAndAlt1;
         internal System.Windows.Forms.Panel Panel1;
         private System.Windows.Forms.Button btnLoadInstances;
         private System.Windows.Forms.Button btnManage;

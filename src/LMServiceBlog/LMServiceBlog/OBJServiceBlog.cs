@@ -25,6 +25,9 @@ namespace LMServiceBlog
     {
 
         private CLMKernel m_kernel;
+        private VBHelpers m_vbh;
+        private WebServicesManager m_webservicesManager;
+        public BlogWebService WebService { get; set; }
 
         public ServiceBlogPropertyClass m_netcomclass;
 

@@ -7,6 +7,11 @@ namespace LMServiceBlog.WebService
 {
     public class BlogWebService : WebServicesManager
     {
+        public BlogWebService(ref LMHypKernelWrp11.CLMKernel kernel) : base(ref kernel)
+        {
+            this.serviceName = "blog";
+        }
+
         public List<Blog> GetBlogs()
         {
             List<Blog> instancesList = new List<Blog>();
