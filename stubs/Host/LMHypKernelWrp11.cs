@@ -33,8 +33,8 @@ namespace LMHypKernelWrp11
     public class CLMKernel
     {
         // Settings: the application's language ("xx-YY"), the page's language and the page file being exported.
-        public string ApplicationLanguage = "en-US";
-        public string PageLanguage = "en";
+        public string ApplicationLanguage = Environment.GetEnvironmentVariable("LM_APP_LANGUAGE") ?? "en-US";
+        public string PageLanguage = Environment.GetEnvironmentVariable("LM_PAGE_LANGUAGE") ?? "en";
         public string CurrentHTMLName = "";
         public int UndoSteps;
 

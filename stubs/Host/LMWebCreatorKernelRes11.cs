@@ -141,7 +141,10 @@ namespace LMWebCreatorKernelRes11
             this.Address = url;
             this.Text = "Web services";
             this.Size = new System.Drawing.Size(500, 150);
+            Button close = new Button() { Text = "Close", DialogResult = DialogResult.Cancel, Dock = DockStyle.Bottom };
+            this.CancelButton = close;
             this.Controls.Add(new TextBox() { Text = url, ReadOnly = true, Multiline = true, Dock = DockStyle.Fill });
+            this.Controls.Add(close);
         }
     }
 
