@@ -45,7 +45,6 @@ namespace LMServiceBlog.Tests
                 RedirectStandardError = true,
                 RedirectStandardOutput = true,
             });
-            this.m_server.ErrorDataReceived += (s, e) => { };
             this.m_server.BeginErrorReadLine();
             this.m_server.BeginOutputReadLine();
             WebServicesManager.ServiceAddress = this.Address;
@@ -71,8 +70,6 @@ namespace LMServiceBlog.Tests
         public void Dispose()
         {
             this.m_server.Kill();
-            WebServicesManager.ServiceAddress = "http://127.0.0.1:8091/";
-            WebServicesManager.AccessToken = null;
         }
     }
 }

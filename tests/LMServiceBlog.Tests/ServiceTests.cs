@@ -27,7 +27,7 @@ namespace LMServiceBlog.Tests
         }
 
         // Shows the object's tab as the host does and waits for the blog list and the snapshot worker.
-        private static ComboBox ShowTab(OBJServiceBlog obj, CLMKernel kernel, ref int changes)
+        private static ComboBox ShowTab(OBJServiceBlog obj, CLMKernel kernel)
         {
             int seen = 0;
             kernel.ObjectChanged += name => seen++;
@@ -35,7 +35,6 @@ namespace LMServiceBlog.Tests
             obj.ShowTabElement(page);
             ComboBox combo = (ComboBox)page.Controls.Find("cbxInstances", true).Single();
             BlogService.Pump(() => seen >= 2);
-            changes = seen;
             return combo;
         }
 
@@ -44,8 +43,7 @@ namespace LMServiceBlog.Tests
         {
             OBJServiceBlog obj = Host.Insert(out CLMKernel kernel);
             obj.CurrentBlog = this.ServedBlog(obj, 2);
-            int changes = 0;
-            ComboBox combo = ShowTab(obj, kernel, ref changes);
+            ComboBox combo = ShowTab(obj, kernel);
             Assert.Equal(new[] { -1, 1, 2 }, combo.Items.Cast<BlogViewModel>().Select(b => b.ID));
             Assert.Equal(new[] { null, "Travel notes", "Kitchen diary" }, combo.Items.Cast<BlogViewModel>().Select(b => b.Name));
             Assert.Equal(2, combo.SelectedIndex);
@@ -63,8 +61,7 @@ namespace LMServiceBlog.Tests
         public void ChoosingABlogDrawsItsSnapshotAndNoneClearsIt()
         {
             OBJServiceBlog obj = Host.Insert(out CLMKernel kernel);
-            int changes = 0;
-            ComboBox combo = ShowTab(obj, kernel, ref changes);
+            ComboBox combo = ShowTab(obj, kernel);
             int seen = 0;
             kernel.ObjectChanged += name => seen++;
 
