@@ -13,7 +13,7 @@ namespace LMServiceBlog.Tests
     {
         public static OBJServiceBlog Insert(out CLMKernel kernel, string name = "Blog1")
         {
-            kernel = new CLMKernel();
+            kernel = new CLMKernel() { ApplicationLanguage = "en-US", PageLanguage = "en" };
             CLMObject wrapper = new CLMObject(kernel) { objectname = name, dllname = "LMServiceBlog", w = 250, h = 250 };
             OBJServiceBlog obj = new OBJServiceBlog();
             obj.Init(wrapper);
