@@ -18,6 +18,7 @@ namespace LMHypKernelWrp11
         public int margin_top;
         public int margin_bottom;
         public int margin_left;
+        public int margin_right;
 
         public CLMObject(CLMKernel kernel)
         {

@@ -6,6 +6,7 @@ using KernelManageObject;
 using LMHypKernelWrp11;
 using LMServiceBlog.Model;
 using LMServiceBlog.ViewModel;
+using LMWebCreatorKernelRes11;
 using Newtonsoft.Json;
 using Xunit;
 
@@ -87,6 +88,13 @@ namespace LMServiceBlog.Tests
             combo.SelectedIndex = 0;
             Assert.Null(obj.CurrentBlog);
             Assert.Equal(2, kernel.UndoSteps);
+
+            // A tab made anew for the object, whose list is loaded already, takes the choice too.
+            CLMManageObject.m_tabelems.Clear();
+            TabPage again = new TabPage();
+            obj.ShowTabElement(again);
+            ((ComboBox)again.Controls.Find("cbxInstances", true).Single()).SelectedIndex = 2;
+            Assert.Equal(2, obj.CurrentBlog.id);
         }
 
         [Fact]
@@ -94,6 +102,15 @@ namespace LMServiceBlog.Tests
         {
             OBJServiceBlog obj = Host.Insert(out CLMKernel kernel);
             kernel.ApplicationLanguage = "fr-CA";
+            WebServicesManager.ServiceAddress = this.m_service.Address + "down/";
+            try
+            {
+                Assert.Equal("", obj.getInstancesEditURL());
+            }
+            finally
+            {
+                WebServicesManager.ServiceAddress = this.m_service.Address;
+            }
             Assert.Equal(this.m_service.Address + "blog/edit.html?access_token=test-token&locale=fr-CA", obj.getInstancesEditURL());
             obj.CurrentBlog = this.ServedBlog(obj, 1);
             Assert.Equal(this.m_service.Address + "blog/1/edit.html?access_token=test-token&locale=fr-CA", obj.getInstancesEditURL());

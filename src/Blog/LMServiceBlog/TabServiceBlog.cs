@@ -97,6 +97,7 @@ namespace LMServiceBlog
             if (m_obj.m_instancesItemsFromRespone != null)
             {
                 fillCbxInstances(m_obj.m_instancesItemsFromRespone);
+                m_instancesListIsReady = true;
             }
             else if (!bgWorkerGetInstances.IsBusy)
             {
@@ -126,6 +127,7 @@ namespace LMServiceBlog
         {
             m_formWebServicesBrowser = new FormWebServicesBrowser(m_obj.getInstancesEditURL());
             m_formWebServicesBrowser.ShowDialog();
+            m_formWebServicesBrowser.Dispose();
         }
 
         private void FormWebServicesBrowser_FormClosed(object sender, System.Windows.Forms.FormClosedEventArgs e)

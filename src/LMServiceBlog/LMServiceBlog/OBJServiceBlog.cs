@@ -95,7 +95,7 @@ namespace LMServiceBlog
                 this.m_objectwrp.margin_top = 3;
                 this.m_objectwrp.margin_bottom = 3;
                 this.m_objectwrp.margin_left = 0;
-                this.m_objectwrp.margin_left = 0;
+                this.m_objectwrp.margin_right = 0;
             }
             InitializeContent();
         }
@@ -238,6 +238,7 @@ namespace LMServiceBlog
                     sb.Dispose();
                 }
             }
+            g.Dispose();
 
             return pixelatedBitmap;
         }
@@ -252,13 +253,16 @@ namespace LMServiceBlog
                 }
                 else
                 {
-                    graf.DrawImage(this.PixelateImage(ref this.m_snappyShot), xi, yi, wi, hi);
+                    Bitmap pixelatedBitmap = this.PixelateImage(ref this.m_snappyShot);
+                    graf.DrawImage(pixelatedBitmap, xi, yi, wi, hi);
+                    pixelatedBitmap.Dispose();
                 }
             }
             else
             {
                 // Draw the frame
-                graf.FillRectangle(new SolidBrush(Color.FromArgb(255, 200, 200, 200)), xi, yi, wi, hi);
+                using (SolidBrush frameBrush = new SolidBrush(Color.FromArgb(255, 200, 200, 200)))
+                    graf.FillRectangle(frameBrush, xi, yi, wi, hi);
                 graf.DrawRectangle(Pens.Black, xi, yi, wi - 1, hi - 1);
                 int xc = Convert.ToInt32((this.m_objectwrp.w - this.m_bmpDraw.Width) / 2.0 + 0.5);
                 int yc = Convert.ToInt32((this.m_objectwrp.h - this.m_bmpDraw.Height) / 2.0 + 0.5);
@@ -492,6 +496,7 @@ namespace LMServiceBlog
                 string snappyShotURL = getInstanceSnappyShotUrl();
 
                 var client = new WebClient();
+                e.Result = this.m_snappyShot; // the previous snapshot, released on the UI thread once the worker completes
                 this.m_snappyShot = (System.Drawing.Bitmap)System.Drawing.Image.FromStream(new System.IO.MemoryStream(client.DownloadData(snappyShotURL)));
                 this.m_snappyShotIsReady = true;
             }
@@ -500,7 +505,7 @@ namespace LMServiceBlog
                 this.m_isLoadinSnappyShot = false;
                 if (this.m_snappyShot != null)
                 {
-                    this.m_snappyShot.Dispose();
+                    e.Result = this.m_snappyShot; // released on the UI thread, where Draw may still be using it
                 }
                 this.m_snappyShot = null;
                 this.m_snappyShotIsReady = false;
@@ -517,6 +522,7 @@ namespace LMServiceBlog
 
         private void bgWorkerGetSnappyShot_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
+            (e.Result as Bitmap)?.Dispose();
             if (this.m_objectwrp == null)
                 return;
 

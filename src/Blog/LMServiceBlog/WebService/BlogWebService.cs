@@ -28,7 +28,9 @@ namespace LMServiceBlog.WebService
         public string GetDefaultEditRoute()
         {
             if (serviceJson == null) serviceJson = GetService(serviceName);
+            if (serviceJson != null)
                 return InjectLocale(InjectAccessToken(serviceJson.route.edit));
+            return "";
 
         }
     }
