@@ -71,10 +71,9 @@ namespace LMServiceBlog
             this.m_ResMan = new ResourceManager("LMServiceBlog.strings", base.GetType().Assembly);
             this.m_privateobjectwrp = objet;
 
-            object objWrapKRN = (object)this.m_kernel;
-            this.m_objectwrp.GetKernel(out objWrapKRN);
+            this.m_objectwrp.GetKernel(out object objWrapKRN);
             this.m_kernel = (LMHypKernelWrp11.CLMKernel)objWrapKRN;
-            this.m_netcomclass = new ServiceBlogPropertyClass(this.m_objectwrp, (CLMManageObject)this);
+            this.m_netcomclass = new ServiceBlogPropertyClass(this.m_objectwrp, this);
 
             this.WebService = new BlogWebService(ref this.m_kernel);
 
@@ -161,9 +160,8 @@ namespace LMServiceBlog
 
         private Bitmap PixelateImage(ref Bitmap originalBitmap)
         {
-            Graphics g = null;
             Bitmap pixelatedBitmap = new Bitmap(originalBitmap);
-            g = Graphics.FromImage(pixelatedBitmap);
+            Graphics g = Graphics.FromImage(pixelatedBitmap);
 
             for (int x = 0; x <= originalBitmap.Width; x += 20)
             {
@@ -221,8 +219,6 @@ namespace LMServiceBlog
                     gtotal /= (pixelWidth * pixelHeight);
                     btotal /= (pixelWidth * pixelHeight);
 
-                    if (actotal > 255)
-                        actotal = 255;
                     if (actotal > 255)
                         actotal = 255;
                     if (rtotal > 255)
@@ -304,7 +300,6 @@ namespace LMServiceBlog
 
         public string GetBidonImagePathForHTML()
         {
-            string relativePath = "";
             string hashFileDest = "";
             FileInfo fileInfo = null;
             string newFileName = "";
@@ -321,7 +316,6 @@ namespace LMServiceBlog
 
             try
             {
-                string strTmpExport = "";
                 int objWidth = this.m_objectwrp.w;
                 int objHeight = this.m_objectwrp.h;
                 LMWebCreatorCommon.Context.Pages.CBmp objBmp = new LMWebCreatorCommon.Context.Pages.CBmp(objWidth, objHeight, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
@@ -331,10 +325,9 @@ namespace LMServiceBlog
                 objBmp.Clear();
                 objBmp = null;
 
-                strTmpExport = m_vbh.OptimiseFileCompare(m_kernel, newFileName, tmpFileName);
-                hashFileDest = strTmpExport;
+                hashFileDest = m_vbh.OptimiseFileCompare(m_kernel, newFileName, tmpFileName);
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 hashFileDest = "";
             }
@@ -382,7 +375,7 @@ namespace LMServiceBlog
 
             if (!((Dictionary<string, object>)CLMManageObject.m_tabelems).ContainsKey(m_objectwrp.dllname))
             {
-                pelem = new TabServiceBlog((OBJServiceBlog)this, m_objectwrp);
+                pelem = new TabServiceBlog(this, m_objectwrp);
                 pelem.BackColor = Color.FromKnownColor(KnownColor.Control);
                 pelem.ForeColor = Color.FromKnownColor(KnownColor.WindowText);
                 pelem.Dock = DockStyle.Fill;
@@ -394,7 +387,7 @@ namespace LMServiceBlog
             {
                 pelem = (TabServiceBlog)((Dictionary<string, object>)CLMManageObject.m_tabelems)[m_objectwrp.dllname];
 
-                pelem.Reset((OBJServiceBlog)this, m_objectwrp);
+                pelem.Reset(this, m_objectwrp);
             }
             tab.Controls.Add(pelem);
         }
@@ -552,10 +545,10 @@ namespace LMServiceBlog
         public ServiceBlogPropertyClass(CLMObject objet, CLMManageObject manobjet)
         {
             this.m_obj = null;
-            object objWrapObj = (object)objet;
+            object objWrapObj = objet;
             base.SetObjectBase(ref objWrapObj);
             objet = (CLMObject)objWrapObj;
-            this.m_obj = (OBJServiceBlog)(object)manobjet;
+            this.m_obj = (OBJServiceBlog)manobjet;
         }
 
         private OBJServiceBlog m_obj;
