@@ -190,7 +190,7 @@ namespace LMServiceBlog
                     if (pixelHeight <= 0)
                         continue;
 
-                    Color averageColor = default(Color);
+                    Color pixelColor = default(Color);
                     int actotal = 0;
                     int rtotal = 0;
                     int gtotal = 0;
@@ -201,11 +201,11 @@ namespace LMServiceBlog
                         {
                             for (int xi = 0; xi <= pixelWidth - 1; xi++)
                             {
-                                averageColor = originalBitmap.GetPixel(xx + xi, yy + yi);
-                                actotal += averageColor.A;
-                                rtotal += averageColor.R;
-                                gtotal += averageColor.G;
-                                btotal += averageColor.B;
+                                pixelColor = originalBitmap.GetPixel(xx + xi, yy + yi);
+                                actotal += pixelColor.A;
+                                rtotal += pixelColor.R;
+                                gtotal += pixelColor.G;
+                                btotal += pixelColor.B;
                             }
                         }
                     }
@@ -399,9 +399,9 @@ namespace LMServiceBlog
 
         public override void CopyFrom(CLMManageObject obj)
         {
-            OBJServiceBlog objbtn = obj as OBJServiceBlog;
+            OBJServiceBlog objblog = obj as OBJServiceBlog;
             
-            string json = Newtonsoft.Json.JsonConvert.SerializeObject(objbtn != null ? objbtn.CurrentBlog : CurrentBlog);
+            string json = Newtonsoft.Json.JsonConvert.SerializeObject(objblog != null ? objblog.CurrentBlog : CurrentBlog);
             this.CurrentBlog = Newtonsoft.Json.JsonConvert.DeserializeObject<Blog>(json);
         }
 

@@ -119,7 +119,7 @@ namespace LMServiceBlog
             }
             cbxInstances.DataSource = comboBoxInstances;
             cbxInstances.DisplayMember = "Name"; //the view only will display the name
-            cbxInstances.ValueMember = "Id";
+            cbxInstances.ValueMember = "ID";
             cbxInstances.SelectedIndex = selectedIndex;
         }
 
